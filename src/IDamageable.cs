@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public interface IDamageable
+{
+    /// <summary>
+    /// id identifies the source of the damage.
+    /// </summary>
+    void takeDamage(int damage, int id);
+}
