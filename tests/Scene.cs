@@ -1,0 +1,26 @@
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+// The scene and the scripts' static fields are shared, so one test runs at a time, each on a fresh scene.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>A fresh scene built by the start's own code, driven by its commands.</summary>
+public abstract class Scene
+{
+    protected readonly Game game = new Game();
+
+    protected void Do(params string[] commands)
+    {
+        foreach (string command in commands)
+            game.Command(command);
+    }
+
+    protected static string Text(string name)
+    {
+        return Object.FindObjectsOfType<TMP_Text>().Where(t => t.name == name && t.enabled).Select(t => t.text).FirstOrDefault();
+    }
+
+    protected static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
+}
