@@ -17,6 +17,22 @@ public abstract class Scene
             game.Command(command);
     }
 
+    /// <summary>Bots hold their fire.</summary>
+    protected static void Quiet()
+    {
+        foreach (Bot bot in All<Bot>())
+            bot.bulletDelay = 1e6f;
+    }
+
+    /// <summary>Every bot of the wave is killed, so the base is open.</summary>
+    protected void ClearWave()
+    {
+        Do("run 1");
+        foreach (Bot bot in All<Bot>())
+            bot.takeDamage(1000, 0);
+        Do("run 1");
+    }
+
     protected static string Text(string name)
     {
         return Object.FindObjectsOfType<TMP_Text>().Where(t => t.name == name && t.enabled).Select(t => t.text).FirstOrDefault();
