@@ -90,7 +90,7 @@ public class Game
 
         GameObject bulletObject = Make("Bullet", 0, 0, prefabs);
         bulletObject.AddComponent<TrailRenderer>();
-        Sprite<spawnSprite>(bulletObject, 5, true).sprites = splatters;
+        Sprite<spawnSprite>(bulletObject, 1, true).sprites = splatters;
         Bullet bullet = bulletObject.AddComponent<Bullet>();
         bullet.rb = Body(bulletObject, 0);
         bullet.bulletImpact = impact;

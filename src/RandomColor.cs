@@ -14,7 +14,7 @@ public class RandomColor : MonoBehaviour
         {0.29f,0.15f,0.90f,1 },
         {0.19f,0.90f,0.15f,1},
         };
-        int randomInt = UnityEngine.Random.Range(0, 5);
+        int randomInt = UnityEngine.Random.Range(0, 6);
 
         List<float> rgbaList = new List<float>();
         // Copies the four components of the chosen row in R, G, B, A order.

@@ -17,11 +17,14 @@ public abstract class Scene
             game.Command(command);
     }
 
-    /// <summary>Bots hold their fire.</summary>
-    protected static void Quiet()
+    /// <summary>Bots hold their fire, and the bullets in flight are gone.</summary>
+    protected void Quiet()
     {
         foreach (Bot bot in All<Bot>())
             bot.bulletDelay = 1e6f;
+        foreach (Bullet bullet in All<Bullet>())
+            Object.Destroy(bullet.gameObject);
+        Do("run 1");
     }
 
     /// <summary>Every bot of the wave is killed, so the base is open.</summary>
@@ -30,7 +33,7 @@ public abstract class Scene
         Do("run 1");
         foreach (Bot bot in All<Bot>())
             bot.takeDamage(1000, 0);
-        Do("run 1");
+        Quiet();
     }
 
     protected static string Text(string name)
