@@ -55,9 +55,9 @@ public class WaveManager : MonoBehaviour
     private void setNeww(int dmgPerSecond,float bulletSpeed,int health) {
         waveNumber++;
 
-        // Integer Random.Range excludes the upper bound, so with maxBotPerWave 3 this gives 1 or 2
-        // bots.
-        botsInWave=Random.Range(1,maxBotPerWave);
+        // Integer Random.Range excludes the upper bound, hence the + 1: with maxBotPerWave 3 this
+        // gives 1 to 3 bots.
+        botsInWave=Random.Range(1,maxBotPerWave+1);
         dmgPerSecond/=botsInWave;
         if (dmgPerSecond<1) {
             dmgPerSecond=1;
@@ -106,7 +106,7 @@ public class WaveManager : MonoBehaviour
         // Manage waves numbers
         wave.GetComponent<TextMeshPro>().SetText("Wave : "+waveNumber);
         // Manage bots damage per sec
-        tbotDamagePerSecond.SetText("Total bots damage per sec : " + (botDamagePerSecond+1));
+        tbotDamagePerSecond.SetText("Total bots damage per sec : " + (botDamagePerSecond+2));
         // Manage bullet speed
         tbotBulletSpeed.SetText("Bot average bullet speed : " + (botBulletSpeed+0.15f));
         // Manage bots hit points
@@ -147,7 +147,7 @@ public class WaveManager : MonoBehaviour
             room.SetActive(true);
             // Leaving the arena while bots remain deals damage large enough to kill.
             if (player.transform.position.x<=-9f || player.transform.position.y>5.5f) {
-                player.takeDamage(1,1000000);
+                player.takeDamage(1000000,1);
             }
         }
 

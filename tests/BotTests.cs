@@ -63,7 +63,7 @@ public class BotTests : Scene
         Assert.DoesNotContain(All<Bullet>(), b => b.id == bot.id);
 
         Object.Destroy(other.gameObject);
-        Do("run 20");
+        Do("run 8");
         Assert.Contains(All<Bullet>(), b => b.id == bot.id);
     }
 

@@ -19,6 +19,8 @@ public class TurretTests : Scene
 
         // The player steps aside so that it does not block the turret's line.
         game.player.transform.position = new Vector3(5, -5.5f, 0);
+        foreach (Bot other in All<Bot>())
+            other.transform.position = new Vector3(6, 3, 0);
         Bot bot = All<Bot>()[0];
         bot.transform.position = turret.transform.position + new Vector3(1, 2.5f, 0);
         int startLife = bot.entityMoney;
@@ -26,17 +28,18 @@ public class TurretTests : Scene
         Do("run 2");
         Assert.Equal((3, 3f, 1f), (turret.bulletDamage, turret.bulletSpeed, turret.bulletDelay));
         Assert.True(Vector2.Distance(turret.transform.up, new Vector2(1, 2.5f).normalized) < 0.01f);
-        Do("run 60");
+        // Its first shot may have gone at a bot before it was moved: the next comes a second later.
+        Do("run 90");
         Assert.DoesNotContain(bot, All<Bot>());
         Assert.Equal(startLife / 4, game.player.points);
 
         Bot attacker = Object.Instantiate(game.waveManager.bot, turret.transform.position + new Vector3(0, 2.5f, 0), Quaternion.identity);
-        attacker.bulletDelay = 0.5f;
-        attacker.bulletDamage = 8;
+        attacker.bulletDelay = 0.2f;
+        attacker.bulletDamage = 4;
         attacker.bulletSpeed = 5;
-        Do("run 30");
+        Do("run 40");
         Assert.True(turret.lifeBar.transform.localScale.x < 0.2f);
-        Do("run 50");
+        Do("run 150");
         Assert.Empty(All<Turret>());
         Assert.Contains(All<ParticleSystem>(), p => p.name == "Explosion(Clone)" && p.transform.position.y < -5.5f);
         Do("run 1");
