@@ -200,6 +200,11 @@ public class Bot : MonoBehaviour, IIdeable, IDamageable
     /// </summary>
     public void takeDamage(int damage, int id)
     {
+        // A bot killed earlier in the frame stays until its end, so later hits are ignored.
+        if (entityMoney <= 0)
+        {
+            return;
+        }
         FloatingTextDamage cloneFTD = Instantiate(damageTakenFloatingText, new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z), Quaternion.identity);
         cloneFTD.damage = " - " + damage.ToString();
         cloneFTD.colorText = new Color(1f, 1f, 1f);

@@ -50,7 +50,7 @@ public class ObjectClicker : MonoBehaviour
             // A zero-direction raycast returns the collider under the cursor.
             RaycastHit2D hit = Physics2D.Raycast(new Vector2(mousePosition.x, mousePosition.y), Vector2.zero);
 
-            if (hit.collider != null)
+            if (hit.collider != null && GameObject.FindGameObjectWithTag("player") != null)
             {
                 // Only within 2 units of the first object tagged player. Opening one menu closes
                 // the other two, so one at most is open.
@@ -78,16 +78,16 @@ public class ObjectClicker : MonoBehaviour
 
         // Any open menu closes once the player is more than 2 units away. Objects tagged chest,
         // info and turretupgrade must exist, or FindGameObjectWithTag returns null and this
-        // throws.
-        if (Vector2.Distance(GameObject.FindGameObjectWithTag("chest").transform.position, GameObject.FindGameObjectWithTag("player").transform.position) > distance)
+        // throws. A dead player is gone, and then nothing is measured.
+        if (GameObject.FindGameObjectWithTag("player") != null && Vector2.Distance(GameObject.FindGameObjectWithTag("chest").transform.position, GameObject.FindGameObjectWithTag("player").transform.position) > distance)
         {
             upgradeMenu.GetComponent<UpgradeMenu>().Resume();
         }
-        if (Vector2.Distance(GameObject.FindGameObjectWithTag("info").transform.position, GameObject.FindGameObjectWithTag("player").transform.position) > distance)
+        if (GameObject.FindGameObjectWithTag("player") != null && Vector2.Distance(GameObject.FindGameObjectWithTag("info").transform.position, GameObject.FindGameObjectWithTag("player").transform.position) > distance)
         {
             statsNextRound.GetComponent<StatsNextWave>().Resume();
         }
-        if (Vector2.Distance(GameObject.FindGameObjectWithTag("turretupgrade").transform.position, GameObject.FindGameObjectWithTag("player").transform.position) > distance)
+        if (GameObject.FindGameObjectWithTag("player") != null && Vector2.Distance(GameObject.FindGameObjectWithTag("turretupgrade").transform.position, GameObject.FindGameObjectWithTag("player").transform.position) > distance)
         {
             turretMenu.GetComponent<TurretUpgrade>().Resume();
         }

@@ -50,7 +50,7 @@ public class Player : MonoBehaviour, IIdeable, IDamageable
     private bool temp = true;
     public float multi = 1;
     /// <summary>
-    /// Static and rebuilt in Start; turrets search it to pay whoever made the kill.
+    /// Static and filled in Start; turrets search it to pay whoever made the kill.
     /// </summary>
     public static List<Player> players;
     public GameObject chest;
@@ -71,8 +71,9 @@ public class Player : MonoBehaviour, IIdeable, IDamageable
     }
     void Start()
     {
-        // Re-creating the list here drops entries registered before this Start ran.
-        players = new List<Player>();
+        // The first player to start creates the list; each player then adds itself below.
+        if (players == null)
+            players = new List<Player>();
         tempEntityMoney = 90;
         id = new IdGenerator().getRandomId();
         delay = bulletDelay;
@@ -94,12 +95,13 @@ public class Player : MonoBehaviour, IIdeable, IDamageable
     private int turretAmount;
     void Update()
     {
-        // Holding the middle mouse button runs the game at half speed until it is released.
-        if (Input.GetMouseButtonDown(2))
+        // Holding the middle mouse button runs the game at half speed until it is released. The
+        // pause menu's stopped time is left alone.
+        if (Input.GetMouseButtonDown(2) && !PauseMenu.isPaused)
         {
             Time.timeScale = 0.5f;
         }
-        if (Input.GetMouseButtonUp(2))
+        if (Input.GetMouseButtonUp(2) && !PauseMenu.isPaused)
         {
             Time.timeScale = 1f;
         }

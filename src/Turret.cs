@@ -151,6 +151,11 @@ public class Turret : MonoBehaviour, IIdeable, IDamageable
 
     public void takeDamage(int damage, int id)
     {
+        // A turret killed earlier in the frame stays until its end, so later hits are ignored.
+        if (tempEntityMoney <= 0)
+        {
+            return;
+        }
         FloatingTextDamage textObject = Instantiate(damageTakenFloatingText, new Vector3(transform.position.x, transform.position.y, transform.position.z), Quaternion.identity);   
         textObject.damage = "- " + damage;
         textObject.colorText = new Color(1,0.14f,0);

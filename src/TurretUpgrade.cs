@@ -117,7 +117,7 @@ public class TurretUpgrade : MonoBehaviour
             popup.SetActive(false);
             setPopupFireRate();
         }
-        if (rateOfFireTemp >= 1 && rateOfFireTemp <= 4)
+        if (rateOfFireTemp > 1 && rateOfFireTemp <= 4)
         {
             moneyTimeBetweenBullet = 1;
         }

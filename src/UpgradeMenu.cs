@@ -227,15 +227,15 @@ public class UpgradeMenu : MonoBehaviour
         // Max fire rate
         if (player.bulletDelay<=4f){ 
         player.moneySpent-=2;
-        // Money cost
-        player.tempEntityMoney-=2;
+        // Money return
+        player.tempEntityMoney+=2;
         // Price steps back by 2 but never below 2; when it would drop below, the 2 refunded money
-        // is added back to the balance.
+        // is taken back from the balance.
         moneyTimeBetweenBullet-=2;
         // Setting the money cost to 2
         if (moneyTimeBetweenBullet<2) {
             moneyTimeBetweenBullet=2;
-            player.tempEntityMoney+=2;
+            player.tempEntityMoney-=2;
         }
         popup.SetActive(false);
         setPopupMFireRate();}
@@ -256,7 +256,7 @@ public class UpgradeMenu : MonoBehaviour
         // with no money change.
         if (playerMana.GetComponent<Mana>().multi>0.5f) {
         // Money return
-        player.moneySpent+=Mathf.RoundToInt(moneyEnergyRegeneration*0.8334f);
+        player.moneySpent-=Mathf.RoundToInt(moneyEnergyRegeneration*0.8334f);
         // money cost
         player.tempEntityMoney+=moneyEnergyRegeneration*0.8334f;
         // 0.8334 is about 1/1.2; the refund and the new price both use it.

@@ -29,11 +29,11 @@ splatPrefab=sprites[random];
 
 // Spawning the blood :
 float randRot=Random.Range(-360f,360f);
-// Parented to the hit collider; dividing by the parent's scale keeps the on-screen size the same
-// as the unparented version.
+// Parented to the hit collider; dividing by the parent's world scale keeps the on-screen size the
+// same as the unparented version.
 GameObject splatPrefabInstance = Instantiate(splatPrefab, transform.position, Quaternion.Euler(0f, 0f, randRot),thing.transform);
 splatPrefabInstance.GetComponent<SpriteRenderer>().color=color;
-splatPrefabInstance.GetComponent<Transform>().localScale=new Vector3(scale*3f/thing.transform.localScale.x,scale*3f/thing.transform.localScale.y,scale*3f);
+splatPrefabInstance.GetComponent<Transform>().localScale=new Vector3(scale*3f/thing.transform.lossyScale.x,scale*3f/thing.transform.lossyScale.y,scale*3f);
 }
 
 }

@@ -43,6 +43,22 @@ public class BotTests : Scene
         Assert.Equal("Points : " + startLife / 4, Text("Points"));
         Do("run 50");
         Assert.Equal(new Vector3(0, 0, -10), CameraPosition);
+
+        // With a second player started, two bullets of the first that land in one step kill a bot once.
+        Object.Instantiate(game.player, new Vector3(5, -5.5f, 0), Quaternion.identity);
+        bot = Object.Instantiate(game.waveManager.bot, new Vector3(0, -3, 0), Quaternion.identity);
+        Do("run 1");
+        Quiet();
+        bot.transform.position = new Vector3(0, -3, 0);
+        int bots = Bot.amountOfBots, points = game.player.points;
+        startLife = bot.entityMoney;
+        bot.entityMoney = 1;
+        for (int i = 0; i < 2; i++)
+            Object.Instantiate(game.player.bulletPrefab, bot.transform.position, Quaternion.identity).GetComponent<Bullet>().setParameters(0, 5, 0.1f, Color.white, game.player.id);
+        Do("run 2");
+        Assert.DoesNotContain(bot, All<Bot>());
+        Assert.Equal(bots - 1, Bot.amountOfBots);
+        Assert.Equal(points + startLife / 4, game.player.points);
     }
 
     [Fact]
@@ -90,7 +106,9 @@ public class BotTests : Scene
         Assert.Contains(All<SpriteRenderer>(), s => s.name == "Splatter(Clone)" && s.transform.position.y < -5);
         Do("run 50");
         Assert.Single(errors.ToString().Split("MissingReferenceException").Skip(1));
-        Assert.Single(errors.ToString().Split("NullReferenceException").Skip(1));
+        Assert.DoesNotContain("NullReferenceException", errors.ToString());
+        Do("down escape", "run 1", "up escape");
+        Assert.True(PauseMenu.isPaused);
     }
 
     [Fact]

@@ -47,8 +47,8 @@ public class MenuTests : Scene
         float money = game.player.tempEntityMoney;
         foreach (string button in new[] { "IncreaseTimeBetweenBullet", "DecreaseEnergyRegeneration", "DecreaseMaxEnergy", "DecreaseDamagePerShot", "DecreaseMaxMoney", "DecreaseBulletSpeed", "DecreaseMoneyRegeneration" })
             Click(button);
-        // Selling fire rate costs 2; energy regeneration refunds 9 × 0.8334; max energy inside the band refunds nothing.
-        Assert.Equal(money - 2 + 7.5f, game.player.tempEntityMoney, 0);
+        // Selling fire rate refunds 2; energy regeneration refunds 9 × 0.8334; max energy inside the band refunds nothing.
+        Assert.Equal(money + 2 + 7.5f, game.player.tempEntityMoney, 0);
         Assert.Equal(0.5f, game.player.bulletDelay, 3);
         Assert.Equal((2.06f, 30f, 4, 1000, 10f, 1f), (Mana.multi, Mana.maxMana, game.player.bulletDamage, game.player.entityMoneyMax, game.player.bulletSpeed, game.player.multi));
     }

@@ -17,7 +17,7 @@ public abstract class Scene
             game.Command(command);
     }
 
-    /// <summary>Bots hold their fire, and the bullets in flight are gone.</summary>
+    /// <summary>Bots hold their fire away at (6, 3), and the bullets in flight are gone.</summary>
     protected void Quiet()
     {
         foreach (Bot bot in All<Bot>())
@@ -25,6 +25,8 @@ public abstract class Scene
         foreach (Bullet bullet in All<Bullet>())
             Object.Destroy(bullet.gameObject);
         Do("run 1");
+        foreach (Bot bot in All<Bot>())
+            bot.transform.position = new Vector3(6, 3, 0);
     }
 
     /// <summary>Every bot of the wave is killed, so the base is open.</summary>

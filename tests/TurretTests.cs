@@ -19,8 +19,6 @@ public class TurretTests : Scene
 
         // The player steps aside so that it does not block the turret's line.
         game.player.transform.position = new Vector3(5, -5.5f, 0);
-        foreach (Bot other in All<Bot>())
-            other.transform.position = new Vector3(6, 3, 0);
         Bot bot = All<Bot>()[0];
         bot.transform.position = turret.transform.position + new Vector3(1, 2.5f, 0);
         int startLife = bot.entityMoney;
@@ -94,6 +92,10 @@ public class TurretTests : Scene
         ClearWave();
         game.player.transform.position = new Vector3(-11, -1, 0);
         Do("mouse 145 270", "down mouse1", "run 1", "up mouse1");
+        // A fire-rate click with too little money leaves its price as it was.
+        game.player.tempEntityMoney = 10;
+        Do("click DecreaseTimeBetweenBullet", "click setPopupFireRate");
+        Assert.Equal("Price : 18 money", game.turretUpgrade.popupText.text);
         var prices = new[] { ("IncreaseLife", 46, 60), ("increaseDamagePerShot", 63, 113), ("increaseBulletSpeed", 32, 51), ("DecreaseTimeBetweenBullet", 23, 28) };
         foreach (var (button, second, third) in prices)
         {
