@@ -46,13 +46,13 @@ public class WaveManager : MonoBehaviour
     /// Static wave counter shared across instances and read for the display.
     /// </summary>
     public static int waveNumber=0;
-    private float rot;
+    private float bulletDelay;
 
     
     /// <summary>
     /// Splits the wave's total damage and health across a random number of bots.
     /// </summary>
-    private void setNeww(int dmgPerSecond,float bulletSpeed,int health) {
+    private void setNewWave(int dmgPerSecond,float bulletSpeed,int health) {
         waveNumber++;
 
         // Integer Random.Range excludes the upper bound, hence the + 1: with maxBotPerWave 3 this
@@ -67,11 +67,11 @@ public class WaveManager : MonoBehaviour
         x=Random.Range(minX,maxX);
         // Setting a y between min and max
         y=Random.Range(minY,maxY);
-        // Block of damage Dmgpersec/Botsinwave randomized
-        float DMG=Mathf.RoundToInt(Random.Range(dmgPerSecond*0.1f,dmgPerSecond*1.9f));
-        if (DMG<1f) DMG=1f;
+        // Block of damage dmgPerSecond/botsInWave randomized
+        float damage=Mathf.RoundToInt(Random.Range(dmgPerSecond*0.1f,dmgPerSecond*1.9f));
+        if (damage<1f) damage=1f;
         // Rate delay
-        rot=(float)DMG/(float)dmgPerSecond;
+        bulletDelay=damage/dmgPerSecond;
 
         Collider2D[] hits = Physics2D.OverlapCircleAll(new Vector2(x, y), 0.2f);
         // Keeps picking new spots until nothing overlaps; loops forever if the whole area is
@@ -84,18 +84,18 @@ public class WaveManager : MonoBehaviour
             hits = Physics2D.OverlapCircleAll(new Vector2(x,y), 0.3f);
         }
         
-        Bot botrr=Instantiate(bot,new Vector3(x,y,0),transform.rotation);
+        Bot newBot=Instantiate(bot,new Vector3(x,y,0),transform.rotation);
 
         // Health Block------------
-        int hTempRR=health/botsInWave;
-        hTempRR=Mathf.RoundToInt(Random.Range(hTempRR*0.7f,hTempRR*1.3f));
+        int healthPerBot=health/botsInWave;
+        healthPerBot=Mathf.RoundToInt(Random.Range(healthPerBot*0.7f,healthPerBot*1.3f));
         // The bot's money field is used as its hit points.
-        botrr.entityMoney=hTempRR;
+        newBot.entityMoney=healthPerBot;
         // ------------
 
-        botrr.bulletDamage=Mathf.RoundToInt(DMG);
-        botrr.bulletDelay=rot;
-        botrr.bulletSpeed=Random.Range(bulletSpeed*0.5f,bulletSpeed*1.5f);
+        newBot.bulletDamage=Mathf.RoundToInt(damage);
+        newBot.bulletDelay=bulletDelay;
+        newBot.bulletSpeed=Random.Range(bulletSpeed*0.5f,bulletSpeed*1.5f);
         }
 
     }
@@ -139,7 +139,7 @@ public class WaveManager : MonoBehaviour
         botDamagePerSecond+=2;
         botBulletSpeed+=0.15f;
         maxBotPerWave++;
-        setNeww(botDamagePerSecond,botBulletSpeed,botHealth);
+        setNewWave(botDamagePerSecond,botBulletSpeed,botHealth);
         timeBetweenWaveTemp=timeBetweenWave;
         }}
         else {
@@ -154,7 +154,7 @@ public class WaveManager : MonoBehaviour
     }
     void Start()
     {
-        setNeww(botDamagePerSecond,botBulletSpeed,botHealth);
+        setNewWave(botDamagePerSecond,botBulletSpeed,botHealth);
         timerSpawnBotTemp=timerSpawnBot;
         timeBetweenWaveTemp=timeBetweenWave;
         
