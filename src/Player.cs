@@ -108,7 +108,7 @@ public class Player : MonoBehaviour, IIdeable, IDamageable
         // Turrets are recounted by tag every frame, so the count drops as soon as a turret is
         // destroyed.
         allTurrets = new List<GameObject>();
-        allTurrets.AddRange(GameObject.FindGameObjectsWithTag(("turret")));
+        allTurrets.AddRange(GameObject.FindGameObjectsWithTag("turret"));
         turretAmount = allTurrets.Count;
         // Stored points are unscaled; the wave multiplier applies only to the display, e.g. 12
         // points in wave 3 shows 36.

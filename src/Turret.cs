@@ -61,36 +61,36 @@ public class Turret : MonoBehaviour, IIdeable, IDamageable
     /// </summary>
     void shootNearestEnemy()
     {
-        Bot[] allBot = FindObjectsOfType<Bot>();
+        Bot[] allBots = FindObjectsOfType<Bot>();
         Bot best = null;
         float bestDist = float.PositiveInfinity;
-        List<Bot> RayCastHitList = new List<Bot>();
-        foreach (Bot i in allBot)
+        List<Bot> visibleBots = new List<Bot>();
+        foreach (Bot i in allBots)
         {
             RaycastHit2D[] hits;
             hits = Physics2D.LinecastAll(detectPoint.transform.position, i.transform.position);
             Debug.DrawLine(detectPoint.transform.position,i.transform.position);
-            bool flag1 = false;
-            bool flag2 = true ;
+            bool canShootAtBot = false;
+            bool canReachBot = true;
             foreach (RaycastHit2D j in hits){
-                // Any bot collider on the line sets flag1, not only the bot being tested.
-                if(j.collider.tag == ("bot")){
-                    flag1 = true;
+                // Any bot collider on the line sets canShootAtBot, not only the bot being tested.
+                if(j.collider.tag == "bot"){
+                    canShootAtBot = true;
                 }
-                if(j.collider.tag == ("terrain") || j.collider.tag == ("player")){
-                    flag2 = false;
+                if(j.collider.tag == "terrain" || j.collider.tag == "player"){
+                    canReachBot = false;
                 }
             }
-            if(flag1){
-                if(flag2){
-                    RayCastHitList.Add(i);
+            if(canShootAtBot){
+                if(canReachBot){
+                    visibleBots.Add(i);
                 }
             }
         }
 
         // Picks the closest visible bot; with none visible, the turret neither turns nor advances
         // its fire timer.
-        foreach (Bot i in RayCastHitList)
+        foreach (Bot i in visibleBots)
         {
             float currentDist = Vector2.Distance(this.transform.position, i.transform.position);
             if (currentDist < bestDist)
@@ -131,7 +131,7 @@ public class Turret : MonoBehaviour, IIdeable, IDamageable
         shootNearestEnemy();
         // The bar is 0.2 wide at full life and shrinks linearly, e.g. 6 of 15 gives 0.08.
         float entityMoneyScale = 0.2f / startLife * tempEntityMoney;
-        lifeBar.transform.localScale = (new Vector3(entityMoneyScale, 0.5f, 1));
+        lifeBar.transform.localScale = new Vector3(entityMoneyScale, 0.5f, 1);
     }
 
 
