@@ -36,7 +36,7 @@ public class UpgradeMenu : MonoBehaviour
     /// </summary>
     int moneyTimeBetweenBullet=2;
     int moneyEnergyRegeneration=8;
-    int moneyMaxEnery=8;
+    int moneyMaxEnergy=8;
     int moneyDamagePerShot=25;
     int moneyMaxMoney=50;
     int moneyBulletSpeed=25;
@@ -46,17 +46,17 @@ public class UpgradeMenu : MonoBehaviour
     void Update()
     {
         // Get numbers
-        float rateD = 1f/player.bulletDelay;
-        float rate = Mathf.Round(rateD * 100f)/100f;
+        float shotsPerSecond = 1f/player.bulletDelay;
+        float rate = Mathf.Round(shotsPerSecond * 100f)/100f;
         // Values are rounded to two decimals for display, e.g. 1.2345 becomes 1.23.
-        float monRegen=Mathf.Round(playerMana.GetComponent<Mana>().multi/1f*100f)/100f;
+        float energyRegen=Mathf.Round(playerMana.GetComponent<Mana>().multi*100f)/100f;
         int manaMax=Mathf.RoundToInt(playerMana.GetComponent<Mana>().maxMana);
-        int damagePerSec= player.bulletDamage;
+        int damagePerShot= player.bulletDamage;
         int maxMon=player.entityMoneyMax;
-        float bulletSpee=player.bulletSpeed;
-        float moneyRegen=Mathf.Round(player.multi/1f*100f)/100f;
+        float playerBulletSpeed=player.bulletSpeed;
+        float moneyRegen=Mathf.Round(player.multi*100f)/100f;
         float energyPerS=player.manaPerBullet;
-        energyPerS=Mathf.Round(energyPerS/1f*100f)/100f;
+        energyPerS=Mathf.Round(energyPerS*100f)/100f;
 
 
 
@@ -65,19 +65,19 @@ public class UpgradeMenu : MonoBehaviour
         rateOfFireText.SetText(rate.ToString());
         }
         if(energyRegeneration!=null){
-        energyRegeneration.SetText(monRegen.ToString());
+        energyRegeneration.SetText(energyRegen.ToString());
         }
         if(maxEnergy!=null){
         maxEnergy.SetText(manaMax.ToString());
         }
         if(damagePerBullet!=null){
-        damagePerBullet.SetText(damagePerSec.ToString());
+        damagePerBullet.SetText(damagePerShot.ToString());
         }
         if(maxMoney!=null){
         maxMoney.SetText(maxMon.ToString());
         }
         if(bulletSpeed!=null){
-        bulletSpeed.SetText(bulletSpee.ToString());
+        bulletSpeed.SetText(playerBulletSpeed.ToString());
         }
         if(energyPerShot!=null){
         energyPerShot.SetText(energyPerS.ToString());}
@@ -145,17 +145,17 @@ public class UpgradeMenu : MonoBehaviour
     public void increaseMaxEnergy()
     {
 
-        if(player.entityMoney>=moneyMaxEnery) {
+        if(player.entityMoney>=moneyMaxEnergy) {
         playerMana.GetComponent<Mana>().maxMana*=1.25f;
-        player.tempEntityMoney-=moneyMaxEnery;
-        moneyMaxEnery+=20;
+        player.tempEntityMoney-=moneyMaxEnergy;
+        moneyMaxEnergy+=20;
         popup.SetActive(false);
         setPopupMaxEnery();}
 
         // Any max energy from 30 up to but not including 50 makes the price 1, whether or not a
         // purchase happened.
         if (playerMana.GetComponent<Mana>().maxMana>= 30f && playerMana.GetComponent<Mana>().maxMana<50f ) {
-            moneyMaxEnery=1;
+            moneyMaxEnergy=1;
         }
     }
 
@@ -283,7 +283,7 @@ public class UpgradeMenu : MonoBehaviour
             // Inside the 30 to 50 band the price becomes 1 and the 20 just refunded is taken back,
             // so selling there returns nothing.
             if (playerMana.GetComponent<Mana>().maxMana>= 30f && playerMana.GetComponent<Mana>().maxMana<50f ) {
-            moneyMaxEnery=1;
+            moneyMaxEnergy=1;
             player.tempEntityMoney-=20f;
         }
         }
@@ -362,7 +362,7 @@ public class UpgradeMenu : MonoBehaviour
     
     public void setPopupMaxEnery() {
         setPopupActive();
-        int money=moneyMaxEnery;
+        int money=moneyMaxEnergy;
         // Shows the same 1 money price that increaseMaxEnergy applies in the 30 to 50 band.
         if (playerMana.GetComponent<Mana>().maxMana>= 30f && playerMana.GetComponent<Mana>().maxMana<50f ) {
         popupText.SetText("Price : 1 money");
@@ -407,7 +407,7 @@ public class UpgradeMenu : MonoBehaviour
     public void setPopupMMaxEnery() {
         setPopupActive();
         // Shown refund is the price minus 20, never negative.
-        int money=moneyMaxEnery-20;
+        int money=moneyMaxEnergy-20;
         if (money<0) { money=0; }
         popupText.SetText("+ " + money + " money");    
     }
