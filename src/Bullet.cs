@@ -41,21 +41,21 @@ public class Bullet : MonoBehaviour, IIdeable
         GetComponent<TrailRenderer>().widthMultiplier = scale * 50;
         posStart = transform.position;
     }
-    void OnTriggerEnter2D(Collider2D thing)
+    void OnTriggerEnter2D(Collider2D hitCollider)
     {
 
-        if (thing.name == "g1" || thing.name == "g2" || thing.name == "g3" || thing.name == "g4" || thing.name == "sword" || thing.tag == "hurdle" || thing.tag == "ring")
+        if (hitCollider.name == "g1" || hitCollider.name == "g2" || hitCollider.name == "g3" || hitCollider.name == "g4" || hitCollider.name == "sword" || hitCollider.tag == "hurdle" || hitCollider.tag == "ring")
         {
-            GetComponent<spawnSprite>().splashPrefab(scale, color, thing);
+            GetComponent<spawnSprite>().splashPrefab(scale, color, hitCollider);
         }
         else
         {
             GetComponent<spawnSprite>().splashPrefab(scale, color);
         }
 
-        IDamageable damageable = thing.GetComponent<IDamageable>();
+        IDamageable damageable = hitCollider.GetComponent<IDamageable>();
 
-        if (thing.tag == "player" || thing.tag == "bot" || thing.tag == "turret")
+        if (hitCollider.tag == "player" || hitCollider.tag == "bot" || hitCollider.tag == "turret")
         {
             // Damage varies by ±25%: damage 40 deals a whole number from 30 to 50. These tags need
             // an IDamageable.
@@ -63,14 +63,14 @@ public class Bullet : MonoBehaviour, IIdeable
         }
 
         float force = 16.6f * scale * 1.8f;
-        Rigidbody2D rb = thing.GetComponent<Rigidbody2D>();
-        if (rb != null)
+        Rigidbody2D hitRb = hitCollider.GetComponent<Rigidbody2D>();
+        if (hitRb != null)
         {
             // The push points away from the firing position rather than along the velocity. At
             // scale 0.2 the force is 16.6 * 0.2 * 1.8 ≈ 5.98.
-            Vector2 direction = (Vector2)(rb.transform.position - posStart);
-            direction = direction.normalized * 1 * force;
-            rb.AddForce(direction, ForceMode2D.Impulse);
+            Vector2 direction = hitRb.transform.position - posStart;
+            direction = direction.normalized * force;
+            hitRb.AddForce(direction, ForceMode2D.Impulse);
         }
 
 
@@ -82,20 +82,20 @@ public class Bullet : MonoBehaviour, IIdeable
         main.startColor = GetComponent<SpriteRenderer>().color;
         main.startLifetime = speed * 0.08f;
         main.startSpeed = speed * 0.5f;
-        float startSizeThing = scale * 80;
+        float startSize = scale * 80;
         // Particle size is capped at 4, reached at scale 0.05.
-        if (startSizeThing > 4)
-            startSizeThing = 4;
-        main.startSize = startSizeThing;
+        if (startSize > 4)
+            startSize = 4;
+        main.startSize = startSize;
 
         var emission = bulletImpact.emission;
-        float burstThing = scale * 2000;
-        if (burstThing >= 125)
-            burstThing = 75;
-        emission.SetBurst(0, new ParticleSystem.Burst(0, burstThing));
+        float burstCount = scale * 2000;
+        if (burstCount >= 125)
+            burstCount = 75;
+        emission.SetBurst(0, new ParticleSystem.Burst(0, burstCount));
 
 
-        ParticleSystem cloneBulletParticle = Instantiate(bulletImpact, transform.position, Quaternion.identity);
+        Instantiate(bulletImpact, transform.position, Quaternion.identity);
 
         Destroy(gameObject);
     }

@@ -22,7 +22,7 @@ splatPrefabInstance.GetComponent<SpriteRenderer>().color=color;
 splatPrefabInstance.GetComponent<Transform>().localScale=new Vector3(scale*3f,scale*3f,scale*3f);
 }
 
-public void splashPrefab(float scale,Color color,Collider2D thing) {
+public void splashPrefab(float scale,Color color,Collider2D hitCollider) {
 // Selecting a random sprite
 int random=Random.Range(0,sprites.Length);
 splatPrefab=sprites[random];
@@ -31,9 +31,9 @@ splatPrefab=sprites[random];
 float randRot=Random.Range(-360f,360f);
 // Parented to the hit collider; dividing by the parent's world scale keeps the on-screen size the
 // same as the unparented version.
-GameObject splatPrefabInstance = Instantiate(splatPrefab, transform.position, Quaternion.Euler(0f, 0f, randRot),thing.transform);
+GameObject splatPrefabInstance = Instantiate(splatPrefab, transform.position, Quaternion.Euler(0f, 0f, randRot),hitCollider.transform);
 splatPrefabInstance.GetComponent<SpriteRenderer>().color=color;
-splatPrefabInstance.GetComponent<Transform>().localScale=new Vector3(scale*3f/thing.transform.lossyScale.x,scale*3f/thing.transform.lossyScale.y,scale*3f);
+splatPrefabInstance.GetComponent<Transform>().localScale=new Vector3(scale*3f/hitCollider.transform.lossyScale.x,scale*3f/hitCollider.transform.lossyScale.y,scale*3f);
 }
 
 }
