@@ -19,9 +19,9 @@ public class ObjectClicker : MonoBehaviour
     /// <summary>
     /// Paired by index: each i is one bat spawn point, so both arrays must keep the same length.
     /// </summary>
-    float[] xx = new float[] { -12f, 0.5f, 13f, 15f, 13f, 3f, -8.7f };
-    float[] yy = new float[] { -7f, -12f, -9f, 0.6f, 10f, 11.7f, 12.1f };
-    int temp;
+    float[] batSpawnX = new float[] { -12f, 0.5f, 13f, 15f, 13f, 3f, -8.7f };
+    float[] batSpawnY = new float[] { -7f, -12f, -9f, 0.6f, 10f, 11.7f, 12.1f };
+    int spawnIndex;
 
     void Start()
     {
@@ -37,7 +37,7 @@ public class ObjectClicker : MonoBehaviour
         if (batTimeTemp <= 0)
         {
             // Integer Random.Range excludes the max, so all seven points can be picked.
-            temp = Random.Range(0, xx.Length);
+            spawnIndex = Random.Range(0, batSpawnX.Length);
             SpawnBat(Random.Range(batTime * 0.5f, batTime * 1.5f));
             batTimeTemp = batTime;
         }
@@ -114,6 +114,6 @@ public class ObjectClicker : MonoBehaviour
     }
     private void SpawnBat(float delay)
     {
-        GameObject cloneBat = Instantiate(bat, new Vector2(xx[temp], yy[temp]), transform.rotation);
+        Instantiate(bat, new Vector2(batSpawnX[spawnIndex], batSpawnY[spawnIndex]), transform.rotation);
     }
 }
