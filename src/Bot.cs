@@ -38,7 +38,7 @@ public class Bot : MonoBehaviour, IIdeable, IDamageable
     private float delay;
     private Color color;
     public static Bot Instance { get; set; }
-    private int tempEntitymoney;
+    private int tempEntityMoney;
     private int startLife;
     public int id { get; set; }
 
@@ -100,7 +100,7 @@ public class Bot : MonoBehaviour, IIdeable, IDamageable
                     // target out.
                     canReachEnemy = false;
                 }
-                if (bot != null && hit.collider.GetComponent<Bot>().id != this.id)
+                if (bot != null && bot.id != this.id)
                 {
                     canReachEnemy = false;
                 }
@@ -164,7 +164,7 @@ public class Bot : MonoBehaviour, IIdeable, IDamageable
         spr.color = color;
         lifeBar.GetComponent<SpriteRenderer>().color = color;
         // Both copies keep the starting health. entityMoney then falls as damage arrives.
-        tempEntitymoney = entityMoney;
+        tempEntityMoney = entityMoney;
         startLife = this.entityMoney;
     }
 
@@ -176,8 +176,8 @@ public class Bot : MonoBehaviour, IIdeable, IDamageable
 
         // The bar is 0.2 wide at full health and shrinks linearly: with a start of 100 and 40
         // left, 0.2 / 100 * 40 = 0.08.
-        float start = 0.2f / tempEntitymoney * entityMoney;
-        lifeBar.transform.localScale = new Vector3(start, 0.5f, 1);
+        float lifeBarWidth = 0.2f / tempEntityMoney * entityMoney;
+        lifeBar.transform.localScale = new Vector3(lifeBarWidth, 0.5f, 1);
     }
 
     private void Shoot()
@@ -231,7 +231,7 @@ public class Bot : MonoBehaviour, IIdeable, IDamageable
                     // The reward comes from starting health: a start of 100 pays round(70) = 70
                     // money and 100 / 4 = 25 points. Integer division means a start of 10 pays 2
                     // points.
-                    item.addMoney(Mathf.RoundToInt(tempEntitymoney * 0.7f));
+                    item.addMoney(Mathf.RoundToInt(tempEntityMoney * 0.7f));
                     item.addPoints(startLife / 4);
                 }
             }

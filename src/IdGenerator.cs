@@ -13,9 +13,9 @@ public class IdGenerator : MonoBehaviour
         }
         // Integer Random.Range excludes its max, so ids run from 0 to 9998. The list is rebuilt on
         // every call.
-        int temp = Random.Range(0, numberList.Count - 1);
-        int returnNumber = numberList[temp];
-        numberList.RemoveAt(temp);
+        int randomIndex = Random.Range(0, numberList.Count - 1);
+        int returnNumber = numberList[randomIndex];
+        numberList.RemoveAt(randomIndex);
 
         return returnNumber;
     }

@@ -47,7 +47,7 @@ public class Player : MonoBehaviour, IIdeable, IDamageable
     float delayTurret;
     public float tempEntityMoney;
     public int points = 0;
-    private bool temp = true;
+    private bool canShowMessage = true;
     public float multi = 1;
     /// <summary>
     /// Static and filled in Start; turrets search it to pay whoever made the kill.
@@ -158,14 +158,14 @@ public class Player : MonoBehaviour, IIdeable, IDamageable
             EnergyForNextTurret.SetText("Energy required for next turret : " + (manaPerTurret + turretAmount * (manaPerTurret * 0.60f)));
         }
         splashText.SetText("Open base for 30 seconds !");
-        // temp makes the message show once per moment the bot count reaches zero; it rearms when
+        // canShowMessage makes the message show once per moment the bot count reaches zero; it rearms when
         // bots exist again.
-        if(Bot.amountOfBots == 0 && temp){
-            temp = false;
+        if(Bot.amountOfBots == 0 && canShowMessage){
+            canShowMessage = false;
             StartCoroutine(ShowMessage(4));
         }
         if(Bot.amountOfBots > 0){
-            temp = true;
+            canShowMessage = true;
         }
         
     }
