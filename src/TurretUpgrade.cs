@@ -57,10 +57,10 @@ public class TurretUpgrade : MonoBehaviour
         }
 
         // Shows shots per second to two decimals, e.g. a 0.88 s delay shows 1.14.
-        float rateOfFireTempFormula = (Mathf.Round(1 / rateOfFireTemp * 100) / 100);
+        float shotsPerSecond = Mathf.Round(1 / rateOfFireTemp * 100) / 100;
 
         if (rateOfFireText != null)
-            rateOfFireText.SetText(rateOfFireTempFormula.ToString());
+            rateOfFireText.SetText(shotsPerSecond.ToString());
         if (bulletDamage != null)
             bulletDamage.SetText(damageTemp.ToString());
         if (bulletSpeed != null)
@@ -95,7 +95,7 @@ public class TurretUpgrade : MonoBehaviour
             player.moneySpent += moneyLife;
             lifeTemp = lifeTemp + 5;
             // Price grows by 30% rounded, e.g. 35 then 46.
-            moneyLife = (Mathf.RoundToInt(1.3f * moneyLife));
+            moneyLife = Mathf.RoundToInt(1.3f * moneyLife);
             popup.SetActive(false);
             // Reopening the popup shows the new price right after buying.
             setPopupLife();
@@ -132,7 +132,7 @@ public class TurretUpgrade : MonoBehaviour
             player.moneySpent += moneyDamage;
             damageTemp = damageTemp + 1;
             // Price grows by 80% rounded, e.g. 35 then 63.
-            moneyDamage = (Mathf.RoundToInt(1.8f * moneyDamage));
+            moneyDamage = Mathf.RoundToInt(1.8f * moneyDamage);
             popup.SetActive(false);
             setPopupDamagePerShot();
 
@@ -150,7 +150,7 @@ public class TurretUpgrade : MonoBehaviour
 
             speedTemp = speedTemp + 0.6f;
             // Price grows by 60% rounded, e.g. 20 then 32.
-            moneyBulletSpeed = (Mathf.RoundToInt(moneyBulletSpeed * 1.6f));
+            moneyBulletSpeed = Mathf.RoundToInt(moneyBulletSpeed * 1.6f);
             popup.SetActive(false);
             setPopupBulletSpeed();
 
